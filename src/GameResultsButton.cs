@@ -114,6 +114,6 @@ public class GameResultsButton : MonoBehaviour
 			twitterString = string.Format ((string)(Localization.LocalizableString)"TwitterShareGacha", selectedLevel ,moves, time, hints);
 		}
 
-        Application.OpenURL(TWITTER_ADDRESS + "?lang=" + (Localization.LocalizationManager.Instance.CurrentLocale == SupportedLocale.ja ? "ja" : "en") + "&text=" + WWW.EscapeURL(twitterString));
+        Application.OpenURL(TWITTER_ADDRESS + "?lang=" + (Localization.LocalizationManager.Instance.CurrentLocale == Localization.Locale.JP ? "ja" : "en") + "&text=" + WWW.EscapeURL(twitterString));
     }
 }

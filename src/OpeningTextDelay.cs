@@ -25,7 +25,7 @@ public class OpeningTextDelay : MonoBehaviour
         {
             foreach (string message in _localizedText)
             {
-                AudioClip[] type1 = GameController.Instance.typeSound1;
+                AudioClip type1 = GameController.Instance.typeSound1;
                 SoundManager.instance.PlaySingle(type1);
 
                 _storyTextPanel.text = string.Empty;

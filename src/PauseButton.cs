@@ -8,7 +8,7 @@ public class PauseButton : MonoBehaviour {
     public GameObject SEToggleIcon;
 
     [SerializeField]
-    private GameObject pausePanel;
+    public GameObject pausePanel;
 
     public void PauseGame() {
         pausePanel.SetActive(true);

@@ -1,8 +1,8 @@
 public static class TutorialGameState
 {
-    private static _State _currentState;
+    private static TutorialState _currentState;
 
-    public static _State _State
+    public static TutorialState _State
     {
         get { return _currentState; }
         set { _currentState = value; }

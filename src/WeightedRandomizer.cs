@@ -53,3 +53,11 @@ public class WeightedRandomizer<T>
         return sortedWeights;
     }
 }
+
+public static class WeightedRandomizer
+{
+    public static WeightedRandomizer<T> From<T>(Dictionary<T, int> spawnRate)
+    {
+        return new WeightedRandomizer<T>(spawnRate);
+    }
+}
