@@ -12,6 +12,7 @@ public class CollectionButton : MonoBehaviour
 
     public void Setup(LevelData level, int number)
     {
+        name = "Collection_" + number;
         numberText.text = number.ToString();
 
         bool obtained;

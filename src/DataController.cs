@@ -374,7 +374,7 @@ public class DataController : MonoBehaviour
         PlayerPrefs.SetInt(wtf + "moves_taken", playerData.moves_taken);
         PlayerPrefs.SetInt(wtf + "unlocked",1);
         PlayerPrefs.SetFloat(wtf + "time_taken", playerData.time_taken);
-        PlayerPrefs.SetInt(wtf + "completed",1);
+        PlayerPrefs.SetInt(wtf + "completed", playerData.completed ? 1 : 0);
         PlayerPrefs.SetInt(wtf + "showhints", hintsint);
         
         // level.playerData is still the pre-save state here, so the timer is stamped only on the

@@ -896,6 +896,9 @@ public class GameController : MonoBehaviour
 	}
 
 	IEnumerator ShowLevels(LevelData[] data) {
+		// Stage 1 is handed the last stage of the episode before, or itself in the first episode.
+		WorldData worldBefore = dataController.worldData.FirstOrDefault (r => r.world_id == currentWorld - 1);
+		prevLevel = worldBefore != null ? worldBefore.levels [worldBefore.levels.Length - 1] : data [0];
 		foreach (LevelData level in data) {
 			if (GameState.State != State.MainMenuLevels) {
 				StopCoroutine(showLevels);
@@ -903,8 +906,7 @@ public class GameController : MonoBehaviour
 			}
 			var levelButtons = Instantiate (prefabLevelButton);
 			var levelButton = levelButtons.GetComponent<LevelButton> ();
-			// Each button receives the level shown before it. prevLevel must be set before the
-			// first call, since its level_id is read.
+			// Each button receives the level shown before it.
 			levelButton.Setup (level, prevLevel, currentWorld);
 			levelButtonList.Add (levelButton);
 			if (level.level_id != prevLevel.level_id) {
@@ -1181,7 +1183,7 @@ public class GameController : MonoBehaviour
 	public void GetTileChildren (bool status)
 	{
 		foreach (GameObject piece in pieces) {
-			piece.GetComponentInChildren<Text> ().enabled = status;
+			piece.GetComponentInChildren<Text> (true).enabled = status;
 		}
 	}
 
@@ -2209,7 +2211,7 @@ public class GameController : MonoBehaviour
 	}
 
 	public void OnRestoreFinish() {
-		FadePanelDialog.GetComponentInChildren<Text> ().text = (string)(Localization.LocalizableString)"OnRestoreFinish";
+		FadePanelDialog.GetComponentInChildren<Text> (true).text = (string)(Localization.LocalizableString)"OnRestoreFinish";
 		FadePanelDialog.SetActive (true);
 	}
 

@@ -71,7 +71,7 @@ public static class MainScene
         BuildCutscenes(cutscenes, root);
         BuildModals(game, root);
         BuildGacha(game, root);
-        BuildCollectionViewer(game, mainCamera, root);
+        BuildCollectionViewer(game, root);
         BuildMarketing(marketing, root);
 
         // Tutorial
@@ -166,7 +166,8 @@ public static class MainScene
         IAPButton store = purchase.GetComponent<IAPButton>();
         store.onPurchaseComplete.AddListener(Ignore<Product>(purchaseBtn.HandlePurchase));
         store.onPurchaseFailed.AddListener(Ignore<Product, PurchaseFailureReason>(purchaseBtn.HandleFail));
-        purchaseBtn.freeSpinBtn = MakeButton("FreeSpinButton", gacha.transform, purchaseBtn.FreeSpin).gameObject;
+        // The free draw lies over the purchase button while a spin is left.
+        purchaseBtn.freeSpinBtn = MakeButton("FreeSpinButton", purchase.transform, purchaseBtn.FreeSpin).gameObject;
         GameObject carousel = ScrollView("Carousel", gacha.transform, out game._gachaParnetPreviewPanel);
         (carousel.transform as RectTransform).sizeDelta = new Vector2(600f, 600f);
         carousel.AddComponent<ScrollSnapRect>();
@@ -187,9 +188,9 @@ public static class MainScene
         settings.AddComponent<Animation>();
         option.settingsPanel = settings;
         Button bgm = MakeButton("BGMButton", settings.transform, option.ToggleSetBGM, "BGM");
-        Picture("CheckMark", bgm.transform).gameObject.tag = "BMGCheckMarkIcon";
+        Picture("CheckMark", bgm.transform, Blank("CheckMark")).gameObject.tag = "BMGCheckMarkIcon";
         Button se = MakeButton("SEButton", settings.transform, option.ToggleSetSEGame, "SE");
-        Picture("CheckMark", se.transform).gameObject.tag = "SFXCheckMarkIcon";
+        Picture("CheckMark", se.transform, Blank("CheckMark")).gameObject.tag = "SFXCheckMarkIcon";
         MakeButton("LanguageButton", settings.transform, option.ToggleLanguage, "JP/EN");
         MakeButton("ClearDataButton", settings.transform, data.ClearPlayerData, "データ消去");
         MakeButton("CloseButton", settings.transform, option.HandleClickClose);
@@ -307,6 +308,7 @@ public static class MainScene
         Label("level_text", Panel("title_bg", gameOverModal).transform);
         Label("episode_text", Panel("episode_bg", gameOverModal).transform);
         MakeButton("BackButton", gameOverModal, game.closeGamePanel, "ステージ選択へ");
+        MakeButton("EpisodesButton", gameOverModal, game.CloseGameoverMenu, "エピソード選択へ");
 
         // Results
         GameObject results = Panel("ResultsPanel", gamePanel, false);
@@ -423,7 +425,7 @@ public static class MainScene
         Label("msg", animation.transform, "絵画を手に入れた！").gameObject.SetActive(false);
     }
 
-    static void BuildCollectionViewer(GameController game, Camera mainCamera, Transform root)
+    static void BuildCollectionViewer(GameController game, Transform root)
     {
         GameObject viewer = Panel("CollectionViewer", root, false);
         game.collectionShowPanel = viewer;
@@ -514,7 +516,7 @@ public static class MainScene
         worldButton.worldText = Label("Name", worldContent);
         Button worldLock = MakeButton("LockPanelPurchaseButton", worldContent, worldButton.HandleLockClick);
         worldLock.gameObject.AddComponent<Animator>();
-        Picture("LockIcon", worldLock.transform);
+        Picture("LockIcon", worldLock.transform, Blank("Lock"));
         worldButton.lockPanelPurchaseButton = worldLock.gameObject;
         game.prefabWorldButton = world.gameObject;
 
@@ -535,7 +537,7 @@ public static class MainScene
         SetupStageButton(gacha.transform, game, out gachaButton.levelText, out gachaButton.levelImage, out gachaButton.StarOne, out gachaButton.StarTwo, out gachaButton.StartThree, out gachaButton.EpClear, out gachaButton.EpComplete, out gachaButton.EpNew, out gachaButton.contentPanel);
         gachaButton.starOn = game.starOn;
         gachaButton.starOff = game.starOff;
-        gachaButton.LockIcon = Picture("LockIcon", gachaButton.contentPanel.transform).gameObject;
+        gachaButton.LockIcon = Picture("LockIcon", gachaButton.contentPanel.transform, Blank("Lock")).gameObject;
         game.gotchaButtonprefab = gacha.gameObject;
 
         // Collection button
@@ -550,7 +552,7 @@ public static class MainScene
         (collection.transform as RectTransform).sizeDelta = new Vector2(200f, 200f);
         collectionButton.thumbnail = Picture("Thumbnail", view.transform);
         collectionButton.numberText = Label("Number", collection.transform);
-        collectionButton.LockIcon = Picture("LockIcon", collection.transform).gameObject;
+        collectionButton.LockIcon = Picture("LockIcon", collection.transform, Blank("Lock")).gameObject;
         game.prefabcollectionBtn = collection.gameObject;
 
         // Gacha list entry and carousel page

@@ -18,7 +18,8 @@ public class TouchScreen : MonoBehaviour {
         if (Input.GetMouseButtonDown(0))
         {
             gameController.isIdle = false;
-            // A tap clears isIdle and schedules SetIdle to run after 10 seconds.
+            // A tap clears isIdle and schedules SetIdle to run 10 seconds after the last tap.
+            CancelInvoke("SetIdle");
             InvokeRepeating("SetIdle", 10f, 11f);
             Vector3 clickPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             // z is zeroed so the effect sits on the 2D plane rather than at the camera's depth.

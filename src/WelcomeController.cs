@@ -159,6 +159,9 @@ public class WelcomeController : MonoBehaviour {
         // TutorialController.Instance must exist here. Greetings pause while a tutorial is on.
         if (!TutorialController.Instance.tutorialEnabled)
         {
+            // Leaving a character's menu lets it greet again on the way back.
+            if (GameState.State != State.MainMenuWorlds) charData[0].greetingBool = false;
+            if (GameState.State != State.MainMenuNavGacha) charData[1].greetingBool = false;
             CheckTimeOfDay();
             Greetings();
         }
@@ -242,7 +245,7 @@ public class WelcomeController : MonoBehaviour {
                 charData[0].PlayGoodEvening();
                 break;
 
-            case State.MainMenuGachaPurchase:
+            case State.MainMenuNavGacha:
                 if (charData[1].greetingBool == false) //checks whether or not character greeting was activated = no
                     charData[1].PlayAnimation("BOW");
 
@@ -262,8 +265,7 @@ public class WelcomeController : MonoBehaviour {
                 charData[0].PlayGoodAfternoon();
                 break;
 
-            // In the afternoon Emilia greets in MainMenuNavGacha. Morning and evening use
-            // MainMenuGachaPurchase.
+            // Emilia greets in the gacha menu, MainMenuNavGacha.
             case State.MainMenuNavGacha:
                 if (charData[1].greetingBool == false) //checks whether or not character greeting was activated = no
                     charData[1].PlayAnimation("HAPPY");
@@ -283,7 +285,7 @@ public class WelcomeController : MonoBehaviour {
                 charData[0].PlayGoodMorning();
                 break;
 
-            case State.MainMenuGachaPurchase:
+            case State.MainMenuNavGacha:
                 if (charData[1].greetingBool == false) //checks whether or not character greeting was activated = no
                     charData[1].PlayAnimation("BOW");
 

@@ -562,13 +562,26 @@ namespace UnityEngine
 
         // ---- Input ----
 
+        // As the EventSystem's raycast does, a tap lands on what is drawn on top: a child Selectable that lies over the
+        // whole object (such as a lock over its button).
+        private static GameObject Topmost(GameObject target)
+        {
+            if (target == null || !(target.transform is RectTransform rect)) return target;
+            GameObject top = target;
+            foreach (Selectable child in target.GetComponentsInChildren<Selectable>())
+                if (child.transform is RectTransform r && child.gameObject != target && Vector3.Distance(r.position, rect.position) < 0.5f
+                    && r.sizeDelta.x >= rect.sizeDelta.x && r.sizeDelta.y >= rect.sizeDelta.y)
+                    top = child.gameObject;
+            return top;
+        }
+
         private static void ApplyInput()
         {
             if (nextTouches != null) Input.touchList = nextTouches;
             if (nextKey != KeyCode.None) Input.keysDown.Add(nextKey);
             nextTouches = null;
             nextKey = KeyCode.None;
-            GameObject target = tapTarget;
+            GameObject target = Topmost(tapTarget);
             tapTarget = null;
             if (target == null) return;
 
@@ -621,7 +634,10 @@ namespace UnityEngine
             Image image = go.GetComponent<Image>();
             if (image != null && image.enabled && image.sprite != null)
                 line.Append(string.IsNullOrEmpty(image.sprite.name) ? " [image]" : " [image: " + image.sprite.name + "]");
-            if (go.GetComponent<Collider2D>() != null)
+            Camera camera = go.GetComponent<Camera>();
+            if (camera != null && camera != Camera.main)
+                line.Append(" [camera: size ").Append(camera.orthographicSize.ToString("0.##")).Append(" at (").Append(go.transform.position.x.ToString("0.#")).Append(", ").Append(go.transform.position.y.ToString("0.#")).Append(")]");
+            if (line.Length > 0 && go.GetComponent<Collider2D>() != null)
                 line.Append(" at (").Append(Mathf.RoundToInt(go.transform.localPosition.x)).Append(", ").Append(Mathf.RoundToInt(go.transform.localPosition.y)).Append(')');
             if (line.Length > 0) text.Append(path).Append(line).Append('\n');
             foreach (Transform child in go.transform.children) Describe(child.gameObject, path, text);
