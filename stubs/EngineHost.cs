@@ -164,8 +164,8 @@ namespace UnityEngine
             {
                 left -= step;
                 right += step;
-                TouchFrame(new Touch { fingerId = 0, position = left, deltaPosition = -step, phase = TouchPhase.Moved },
-                           new Touch { fingerId = 1, position = right, deltaPosition = step, phase = TouchPhase.Moved });
+                TouchFrame(new Touch { position = left, deltaPosition = -step, phase = TouchPhase.Moved },
+                           new Touch { position = right, deltaPosition = step, phase = TouchPhase.Moved });
             }
         }
 

@@ -1,11 +1,9 @@
 // Stand-in for the push-notification service (OneSignal SDK). Not the service: nothing is sent or received over the
-// network; the start program and tests deliver notifications with DeliverReceived / DeliverOpened. See README.md.
+// network; the start program and tests deliver notifications with DeliverOpened. See README.md.
 using System.Collections.Generic;
 
 public class OSNotificationPayload
 {
-    public string notificationID = "";
-    public string title = "";
     public string body = "";
     public Dictionary<string, object> additionalData = new Dictionary<string, object>();
 }
@@ -19,22 +17,13 @@ public class OSNotification
         None
     }
 
-    public bool isAppInFocus;
-    public bool shown;
     public DisplayType displayType;
     public OSNotificationPayload payload = new OSNotificationPayload();
 }
 
 public class OSNotificationAction
 {
-    public enum ActionType
-    {
-        Opened,
-        ActionTaken
-    }
-
     public string actionID;
-    public ActionType type;
 }
 
 public class OSNotificationOpenedResult
@@ -57,13 +46,10 @@ public static class OneSignal
 
     public class UnityBuilder
     {
-        public string appID;
-        internal NotificationReceived received;
         internal NotificationOpened opened;
 
         public UnityBuilder HandleNotificationReceived(NotificationReceived handler)
         {
-            received = handler;
             return this;
         }
 
@@ -75,28 +61,19 @@ public static class OneSignal
 
         public void EndInit()
         {
-            _received = received;
             _opened = opened;
         }
     }
 
-    private static NotificationReceived _received;
     private static NotificationOpened _opened;
 
     public static OSInFocusDisplayOption inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
 
     public static readonly Dictionary<string, string> Tags = new Dictionary<string, string>();
 
-    public static UnityBuilder StartInit(string appID) => new UnityBuilder { appID = appID };
+    public static UnityBuilder StartInit(string appID) => new UnityBuilder();
 
     public static void SendTag(string key, string value) => Tags[key] = value;
-
-    // For the start program and tests: a notification arrives while the game runs (nothing when no handler is registered).
-    public static void DeliverReceived(string body, Dictionary<string, object> data)
-    {
-        if (_received == null) return;
-        _received(MakeNotification(body, data));
-    }
 
     // For the start program and tests: the player opens a notification, or presses its action button actionId.
     public static void DeliverOpened(string body, Dictionary<string, object> data, string actionId = null)
@@ -108,7 +85,6 @@ public static class OneSignal
             action = new OSNotificationAction
             {
                 actionID = actionId,
-                type = actionId == null ? OSNotificationAction.ActionType.Opened : OSNotificationAction.ActionType.ActionTaken,
             },
         };
         _opened(result);
@@ -116,8 +92,6 @@ public static class OneSignal
 
     private static OSNotification MakeNotification(string body, Dictionary<string, object> data) => new OSNotification
     {
-        isAppInFocus = true,
-        shown = inFocusDisplayType != OSInFocusDisplayOption.None,
         displayType = inFocusDisplayType == OSInFocusDisplayOption.None ? OSNotification.DisplayType.None
             : inFocusDisplayType == OSInFocusDisplayOption.InAppAlert ? OSNotification.DisplayType.InAppAlert
             : OSNotification.DisplayType.Notification,

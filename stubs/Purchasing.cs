@@ -6,30 +6,14 @@ using UnityEngine.UI;
 
 namespace UnityEngine.Purchasing
 {
-    public class ProductDefinition
-    {
-        public ProductDefinition(string id) { this.id = id; }
-
-        public string id { get; }
-    }
-
     public class Product
     {
-        public Product(string productId) { definition = new ProductDefinition(productId); }
-
-        public ProductDefinition definition { get; }
+        public Product(string productId) { }
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
-        ProductUnavailable,
-        SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public enum IAPButtonType

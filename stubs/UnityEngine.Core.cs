@@ -30,7 +30,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original) => EngineHost.Clone(original, null, null, null);
         public static T Instantiate<T>(T original) where T : Object => (T)EngineHost.Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineHost.Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)EngineHost.Clone(original, null, position, rotation);
 
@@ -46,7 +45,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {
@@ -73,8 +71,6 @@ namespace UnityEngine
             activeSelfValue = value;
             if (was != activeInHierarchy) EngineHost.Refresh(this);
         }
-
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public static GameObject FindGameObjectWithTag(string tag) =>
             EngineHost.FindObjects(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(o => o.tag == tag);
@@ -149,14 +145,10 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject?.transform;
         public override string name { get => gameObject?.name; set { if (gameObject != null) gameObject.name = value; } }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
-        public bool CompareTag(string tag) => gameObject.tag == tag;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
     }
 
@@ -178,7 +170,7 @@ namespace UnityEngine
 
         public Quaternion rotation { get => localRotation; set => localRotation = value; }
 
-        public Transform parent { get => parentValue; set => SetParent(value); }
+        public Transform parent { get => parentValue; }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
@@ -230,11 +222,6 @@ namespace UnityEngine
     public class RectTransform : Transform
     {
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
-        public Vector2 anchoredPosition
-        {
-            get => localPosition;
-            set => localPosition = new Vector3(value.x, value.y, localPosition.z);
-        }
     }
 
     public class Behaviour : Component
@@ -263,11 +250,6 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine)
         {
             if (routine != null) EngineHost.StopCoroutines(this, c => c.routine == routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) EngineHost.StopCoroutines(this, c => c == routine);
         }
 
         public void StopAllCoroutines() => EngineHost.StopCoroutines(this, c => true);
@@ -309,8 +291,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -327,7 +308,6 @@ namespace UnityEngine
     {
         public static float deltaTime => (float)EngineHost.delta;
         public static float time => (float)EngineHost.now;
-        public static int frameCount => EngineHost.frame;
     }
 
     public static class Debug
@@ -339,10 +319,6 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
     }
@@ -384,12 +360,10 @@ namespace UnityEngine
     // An orthographic view: orthographicSize world units from the centre to the top edge of the screen.
     public class Camera : Behaviour
     {
-        private float aspectValue;
-
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
-        public float aspect { get => aspectValue > 0f ? aspectValue : (float)Screen.width / Screen.height; set => aspectValue = value; }
+        public float aspect { get => (float)Screen.width / Screen.height; }
 
         public static Camera main => EngineHost.FindObjects(typeof(Camera)).Cast<Camera>()
             .FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera");
@@ -412,43 +386,25 @@ namespace UnityEngine
     public class SpriteRenderer : Behaviour
     {
         public Sprite sprite { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 
     public enum ParticleSystemStopBehavior
     {
-        StopEmittingAndClear,
         StopEmitting,
     }
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; } = true;
-        public bool isStopped => !isPlaying;
-
-        public void Play(bool withChildren = true)
-        {
-            foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = true;
-        }
-
-        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
-        {
-            foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = false;
-        }
-
-        private ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting) { }
     }
 
-    public class Collider2D : Behaviour
-    {
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
-    }
+    public class Collider2D : Behaviour { }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
-        public Vector2 offset { get; set; }
-        public override Bounds bounds => new Bounds(transform.position + (Vector3)offset, size);
+        public Vector2 offset { get; }
+        public Bounds bounds => new Bounds(transform.position + (Vector3)offset, size);
     }
 
     // Every clip lasts ClipLength seconds of simulated time.
@@ -468,8 +424,6 @@ namespace UnityEngine
             startTime = EngineHost.now;
             return true;
         }
-
-        public void Stop() => clip = null;
     }
 
     public sealed class AnimationState
@@ -478,7 +432,6 @@ namespace UnityEngine
         public AnimationState(Animation animation, string name) { this.animation = animation; this.name = name; }
 
         public string name { get; }
-        public float length => Animation.ClipLength;
 
         public float time
         {
@@ -541,7 +494,6 @@ namespace UnityEngine
 
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
         public float time { get; set; }
         public bool isPlaying => playing;
 
@@ -556,8 +508,6 @@ namespace UnityEngine
             playing = false;
             time = 0f;
         }
-
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
 
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -576,12 +526,11 @@ namespace UnityEngine
     public sealed class AudioClip : Object
     {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
     }
 }
 

@@ -32,8 +32,6 @@ namespace UnityEngine
         public int height { get; }
 
         // Rows from the bottom, left to right.
-        public Color[] GetPixels() => (Color[])_pixels.Clone();
-
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             if (x < 0 || y < 0 || blockWidth < 0 || blockHeight < 0 || x + blockWidth > width || y + blockHeight > height)
@@ -52,14 +50,6 @@ namespace UnityEngine
             Array.Copy(colors, _pixels, _pixels.Length);
         }
 
-        public Color GetPixel(int x, int y) =>
-            _pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color;
-        }
-
         public void Apply() { }
     }
 
@@ -67,12 +57,6 @@ namespace UnityEngine
     {
         private Sprite() { }
 
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-
-        // pivot is given in fractions of the rect (0.5, 0.5 = centre) and kept in pixels as Sprite.pivot.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
         {
             if (texture == null) throw new ArgumentNullException(nameof(texture));
@@ -80,10 +64,6 @@ namespace UnityEngine
                 throw new ArgumentException("Sprite.Create: the rect lies outside the texture");
             return new Sprite
             {
-                texture = texture,
-                rect = rect,
-                pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
-                pixelsPerUnit = pixelsPerUnit,
                 name = "",
             };
         }
@@ -341,11 +321,6 @@ namespace UnityEngine
             Values.Clear();
             Write();
         }
-
-        public static void Save()
-        {
-            if (_values != null) Write();
-        }
     }
 
     public static class JsonUtility
@@ -353,7 +328,6 @@ namespace UnityEngine
         private const int MaxDepth = 10;
 
         private static readonly JsonSerializerOptions _options = CreateOptions(false);
-        private static readonly JsonSerializerOptions _prettyOptions = CreateOptions(true);
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 
@@ -365,14 +339,6 @@ namespace UnityEngine
             object result = JsonSerializer.Deserialize(json, type, _options);
             FillMissing(result, 0, new HashSet<object>(ReferenceEqualityComparer.Instance));
             return result;
-        }
-
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null) return "";
-            return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? _prettyOptions : _options);
         }
 
         private static JsonSerializerOptions CreateOptions(bool indented)
@@ -517,43 +483,27 @@ namespace UnityEngine
         }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         public WWW(string url)
         {
-            this.url = url;
             string path = url ?? "";
             if (path.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) path = Uri.UnescapeDataString(path.Substring(7));
             try
             {
                 bytes = File.ReadAllBytes(path);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 bytes = new byte[0];
-                error = e.Message;
             }
             isDone = true;
         }
 
-        public string url { get; }
         public bool isDone { get; }
         public byte[] bytes { get; }
-        public string error { get; }
-        public float progress => 1f;
-
-        public string text
-        {
-            get
-            {
-                int start = bytes.Length >= 3 && bytes[0] == 0xEF && bytes[1] == 0xBB && bytes[2] == 0xBF ? 3 : 0;
-                return Encoding.UTF8.GetString(bytes, start, bytes.Length - start);
-            }
-        }
 
         // Form encoding: spaces become '+'.
         public static string EscapeURL(string s) => s == null ? null : WebUtility.UrlEncode(s);
-
-        public void Dispose() { }
     }
 }

@@ -8,14 +8,11 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
         Ended,
-        Canceled,
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
@@ -67,6 +64,5 @@ namespace UnityEngine.EventSystems
 
         public static EventSystem current => shared ?? (shared = new EventSystem());
         public GameObject currentSelectedGameObject => selected;
-        public void SetSelectedGameObject(GameObject selected) => EventSystem.selected = selected;
     }
 }
