@@ -580,7 +580,7 @@ public static class MainScene
         Picture("border", tile.transform);
         game.tilePrefab = tile.transform as RectTransform;
 
-        touch.effect = Picture("TapEffect", prefabs).gameObject;
+        touch.effect = Picture("TapEffect", prefabs, Blank("TapEffect")).gameObject;
     }
 
     static void SetupStageButton(Transform button, GameController game, out Text levelText, out GameObject levelImage, out GameObject starOne, out GameObject starTwo, out GameObject starThree, out GameObject clear, out GameObject complete, out GameObject isNew, out Image content)

@@ -634,6 +634,8 @@ namespace UnityEngine
             Image image = go.GetComponent<Image>();
             if (image != null && image.enabled && image.sprite != null)
                 line.Append(string.IsNullOrEmpty(image.sprite.name) ? " [image]" : " [image: " + image.sprite.name + "]");
+            Animator animator = go.GetComponent<Animator>();
+            if (animator != null && (line.Length > 0 || animator.StateName != "IDLE")) line.Append(" [animator: ").Append(animator.StateName).Append(']');
             Camera camera = go.GetComponent<Camera>();
             if (camera != null && camera != Camera.main)
                 line.Append(" [camera: size ").Append(camera.orthographicSize.ToString("0.##")).Append(" at (").Append(go.transform.position.x.ToString("0.#")).Append(", ").Append(go.transform.position.y.ToString("0.#")).Append(")]");

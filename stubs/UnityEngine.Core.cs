@@ -463,6 +463,15 @@ namespace UnityEngine
             return new AnimatorStateInfo(StringToHash(state), StateLength, (float)((EngineHost.now - startTime) / StateLength));
         }
 
+        internal string StateName
+        {
+            get
+            {
+                GetCurrentAnimatorStateInfo(0);
+                return state;
+            }
+        }
+
         // FNV-1a: stable across runs.
         public static int StringToHash(string name)
         {
