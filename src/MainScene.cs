@@ -16,7 +16,7 @@ public static class MainScene
     {
         // Managers
         GameObject managers = new GameObject("GameManager");
-        LocalizationManager localization = managers.AddComponent<LocalizationManager>();
+        managers.AddComponent<LocalizationManager>();
         DataController data = managers.AddComponent<DataController>();
         // The tutorial updates before the game, so it sees the tap on the last tile before the
         // solved board ends the play.
