@@ -1,5 +1,5 @@
 // Stand-in for the push-notification service (OneSignal SDK). Not the service: nothing is sent or received over the
-// network; the start program and tests deliver notifications with DeliverOpened. See README.md.
+// network; the start program and tests deliver notifications with DeliverReceived / DeliverOpened. See README.md.
 using System.Collections.Generic;
 
 public class OSNotificationPayload
@@ -46,10 +46,12 @@ public static class OneSignal
 
     public class UnityBuilder
     {
+        internal NotificationReceived received;
         internal NotificationOpened opened;
 
         public UnityBuilder HandleNotificationReceived(NotificationReceived handler)
         {
+            received = handler;
             return this;
         }
 
@@ -61,10 +63,12 @@ public static class OneSignal
 
         public void EndInit()
         {
+            _received = received;
             _opened = opened;
         }
     }
 
+    private static NotificationReceived _received;
     private static NotificationOpened _opened;
 
     public static OSInFocusDisplayOption inFocusDisplayType = OSInFocusDisplayOption.InAppAlert;
@@ -74,6 +78,13 @@ public static class OneSignal
     public static UnityBuilder StartInit(string appID) => new UnityBuilder();
 
     public static void SendTag(string key, string value) => Tags[key] = value;
+
+    // For the start program and tests: a notification arrives while the game runs.
+    public static void DeliverReceived(string body, Dictionary<string, object> data)
+    {
+        if (_received == null) return;
+        _received(MakeNotification(body, data));
+    }
 
     // For the start program and tests: the player opens a notification, or presses its action button actionId.
     public static void DeliverOpened(string body, Dictionary<string, object> data, string actionId = null)

@@ -174,6 +174,8 @@ public class SystemJobTests
         var session = Session.Returning();
         session.ToEpisodes();
         OneSignal.DeliverOpened("News", new Dictionary<string, object>());
+        // A notification that only arrives grants nothing until it is opened.
+        OneSignal.DeliverReceived("A free draw", new Dictionary<string, object> { ["freespin"] = "true" });
         session.Wait(0.5f);
         Assert.Equal(State.MainMenuWorlds, GameState.State);
         Assert.Equal(0, PlayerPrefs.GetInt("free_spin"));
