@@ -90,7 +90,8 @@ public static class MainScene
 
     static void BuildOpening(GameController game, Transform root)
     {
-        // The opening stays active at load, so Opening3.Start sets Puck's lines before it is shown.
+        // The opening stays active at load, so Opening3.Start sets Puck's lines before it is shown;
+        // its character is set as the inspector would, for the OnEnable at load.
         GameObject panel = Panel("OpeningScenePanel", root);
         game.openingScenePanel = panel.transform as RectTransform;
         OpeningSceneController opening = BuildDialogue<OpeningSceneController>("OpeningScene", panel.transform);
