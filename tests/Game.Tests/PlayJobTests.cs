@@ -228,11 +228,7 @@ public class PlayJobTests
 
     internal static string BesideHole()
     {
-        GameController game = Session.Game;
-        int n = game.puzzleSize;
-        float size = game.TileSize;
-        Vector3 hole = Enumerable.Range(0, n * n).Select(i => new Vector3((i % n - (n - 1) / 2f) * size, -(i / n - (n - 1) / 2f) * size))
-            .First(cell => !game.pieces.Any(r => r.activeSelf && Vector3.Distance(r.transform.localPosition, cell) < 1f));
-        return game.pieces.First(r => r.activeSelf && Mathf.Abs(Vector3.Distance(r.transform.localPosition, hole) - size) < 1f).name;
+        Vector3 hole = Session.Hole();
+        return Session.Game.pieces.First(r => r.activeSelf && Mathf.Abs(Vector3.Distance(r.transform.localPosition, hole) - Session.Game.TileSize) < 1f).name;
     }
 }

@@ -80,8 +80,7 @@ public class RuleTests
         GameController game = Session.Game;
 
         // A tile that does not touch the hole stays where it is and counts no move.
-        Vector3 hole = Enumerable.Range(0, 9).Select(i => new Vector3((i % 3 - 1) * game.TileSize, -(i / 3 - 1) * game.TileSize))
-            .First(cell => !game.pieces.Any(r => r.activeSelf && Vector3.Distance(r.transform.localPosition, cell) < 1f));
+        Vector3 hole = Session.Hole();
         GameObject far = game.pieces.First(r => r.activeSelf && Vector3.Distance(r.transform.localPosition, hole) > game.TileSize * 1.5f);
         Vector3 farPosition = far.transform.localPosition;
         session.Tap(far.name);
@@ -89,7 +88,7 @@ public class RuleTests
         Assert.Equal(farPosition, far.transform.localPosition);
         Assert.Equal(0, game.currentMoves);
 
-        GameObject near = game.pieces.First(r => r.activeSelf && Mathf.Abs(Vector3.Distance(r.transform.localPosition, hole) - game.TileSize) < 1f);
+        GameObject near = EngineHost.Find(PlayJobTests.BesideHole());
         session.Tap(near.name);
         session.Wait(0.5f);
         Assert.True(Vector3.Distance(hole, near.transform.localPosition) < 1f);

@@ -98,6 +98,17 @@ public sealed class Session
     }
 
     /// <summary>
+    /// The board's empty cell, in the grid's local position.
+    /// </summary>
+    public static Vector3 Hole()
+    {
+        int n = Game.puzzleSize;
+        float size = Game.TileSize;
+        return Enumerable.Range(0, n * n).Select(i => new Vector3((i % n - (n - 1) / 2f) * size, -(i / n - (n - 1) / 2f) * size))
+            .First(cell => !Game.pieces.Any(r => r.activeSelf && Vector3.Distance(r.transform.localPosition, cell) < 1f));
+    }
+
+    /// <summary>
     /// Solves the board on screen by the fewest taps (breadth-first over 3x3 layouts).
     /// </summary>
     public void SolvePuzzle()
