@@ -1116,6 +1116,8 @@ public class GameController : MonoBehaviour
 	{
 		MainMenuShowWorlds ();
 		ResetPuzzle ();
+		SoundManager.instance.ChangeBGM (Title_BGM);
+		gamePanel.Find("GameOverPanel").gameObject.SetActive (false);
 		SoundManager.instance.PlaySingle (Window_Sound);
 	}
 

@@ -66,7 +66,7 @@ public static class MainScene
         BuildOpening(game, root);
         BuildMainMenu(game, data, soundManager, welcome, tutorial, root);
         BuildGameStart(game, root);
-        BuildGame(game, root);
+        BuildGame(game, tutorial, root);
         game.storyPanel = BuildDialogue<DialogueController>("StoryPanel", root).transform;
         BuildCutscenes(cutscenes, root);
         BuildModals(game, root);
@@ -79,7 +79,7 @@ public static class MainScene
         tutorial._tutorialPanel = tutorialPanel;
         tutorial._tutorialDialogueController = BuildDialogue<TutorialDialogueController>("TutorialDialogue", tutorialPanel.transform);
         Picture("bg", tutorial._tutorialDialogueController.transform);
-        tutorial.indicatorIcon = Picture("Indicator", tutorialPanel.transform).gameObject;
+        tutorial.indicatorIcon = Picture("Indicator", tutorialPanel.transform, Blank("Indicator")).gameObject;
         tutorial.indicatorIcon.SetActive(false);
         tutorial.dialogueController = tutorial._tutorialDialogueController;
 
@@ -99,7 +99,7 @@ public static class MainScene
         opening.character = Characters.Puck.ToString();
         opening.gameObject.AddComponent<Opening3>();
         opening.gameObject.AddComponent<Animator>();
-        opening._action = Picture("Picture", opening.transform).gameObject;
+        opening._action = Picture("Picture", opening.transform, Blank("Picture")).gameObject;
         opening._action.SetActive(false);
         game.openingScene = opening.gameObject;
     }
@@ -172,6 +172,7 @@ public static class MainScene
         GameObject carousel = ScrollView("Carousel", gacha.transform, out game._gachaParnetPreviewPanel);
         (carousel.transform as RectTransform).sizeDelta = new Vector2(600f, 600f);
         carousel.AddComponent<ScrollSnapRect>();
+        carousel.GetComponent<ScrollRect>().vertical = false;
         game.gachaScrollRect = carousel;
 
         // Options
@@ -250,7 +251,7 @@ public static class MainScene
         MakeButton("CloseButton", modal.transform, start.HandleClickClose);
     }
 
-    static void BuildGame(GameController game, Transform root)
+    static void BuildGame(GameController game, TutorialController tutorial, Transform root)
     {
         GameObject panel = Panel("GamePanel", root, false);
         Transform gamePanel = panel.transform;
@@ -279,7 +280,7 @@ public static class MainScene
 
         Button hint = MakeButton("HintButton", gamePanel, game.EnableHintsBtn);
         game.gamePanelHintButtonIcon = Picture("Icon", hint.transform);
-        MakeButton("HelpButton", gamePanel, game.OpenHintsPage);
+        Button help = MakeButton("HelpButton", gamePanel, game.OpenHintsPage);
         Button next = MakeButton("NextButton", gamePanel, game.ShowGameResults);
         next.gameObject.SetActive(false);
 
@@ -296,6 +297,8 @@ public static class MainScene
         pauseButton.gameObject.AddComponent<Animator>();
         PauseButton pause = pauseButton.gameObject.AddComponent<PauseButton>();
         pauseButton.onClick.AddListener(pause.PauseGame);
+        // Off during the tutorial's puzzle, as the menu's buttons are.
+        tutorial.GamePlayButtons = new System.Collections.Generic.List<Button>(tutorial.GamePlayButtons) { pauseButton, hint, help }.ToArray();
         pause.pausePanel = pausePanel;
         MakeButton("ContinueButton", pausePanel.transform, pause.ContinueGame, "つづける");
         MakeButton("RestartButton", pausePanel.transform, game.restartGame, "やり直す");
@@ -391,7 +394,8 @@ public static class MainScene
         MakeButton("PurchaseButton", game.SalesPanel.transform, game.SalesPanelPurchase);
         MakeButton("CloseButton", game.SalesPanel.transform, game.CloseSalesPanel);
 
-        game.fadePanel = Panel("FadePanel", root, false).transform;
+        game.fadePanel = Picture("FadePanel", root, Blank("FadePanel")).transform;
+        game.fadePanel.gameObject.SetActive(false);
         game.FadePanelDialog = Panel("FadePanelDialog", root, false);
         Label("Message", game.FadePanelDialog.transform);
         MakeButton("CloseButton", game.FadePanelDialog.transform, game.CloseFadeDialog);
@@ -477,7 +481,7 @@ public static class MainScene
         marketing.CharacterSprites = new System.Collections.Generic.List<GameObject>();
         foreach (string name in new[] { "Emilia", "Ram", "Rem" })
         {
-            GameObject sprite = Picture(name, sprites.transform).gameObject;
+            GameObject sprite = Picture(name, sprites.transform, Blank(name)).gameObject;
             sprite.SetActive(false);
             marketing.CharacterSprites.Add(sprite);
         }
@@ -724,6 +728,7 @@ public static class MainScene
     static GameObject ScrollView(string name, Transform parent, out RectTransform content)
     {
         GameObject view = Panel(name, parent);
+        view.AddComponent<Image>();
         ScrollRect scroll = view.AddComponent<ScrollRect>();
         Panel("Sliding Area", Panel("Scrollbar Vertical", view.transform).transform);
         content = Panel("Content", Panel("Viewport", view.transform).transform).transform as RectTransform;

@@ -23,6 +23,13 @@ public class SoundManager : MonoBehaviour
 
     private Dictionary<string, float> _loopPoints;
 
+    // The player's saved choices, loaded by DataController.Awake.
+    private void Start()
+    {
+        BGM_Source.mute = !DataController.Instance.playerSettings.bgmEnabled;
+        SFX_Source.mute = !DataController.Instance.playerSettings.sfxEnabled;
+    }
+
     private void Update()
     {
 
@@ -134,12 +141,14 @@ public class SoundManager : MonoBehaviour
         // Toggling mute lets the playback position keep advancing.
         AudioSource asrc = BGM_Source.GetComponent<AudioSource>();
         asrc.mute = !asrc.mute;
+        DataController.Instance.SaveBGMPlayerSettings(asrc.mute ? 0 : 1);
     }
 
     public void Mute_SFX()
     {
         AudioSource asrc = SFX_Source.GetComponent<AudioSource>();
         asrc.mute = !asrc.mute;
+        DataController.Instance.SaveSFXPlayerSettings(asrc.mute ? 0 : 1);
     }
 
 }

@@ -203,6 +203,23 @@ namespace UnityEngine
                 ?? matches.FirstOrDefault();
         }
 
+        // The last image drawn (children over parents, later siblings over earlier ones) whose box holds the screen point.
+        internal static GameObject DrawnAt(Vector2 screenPoint)
+        {
+            Vector3 p = Camera.main != null ? Camera.main.ScreenToWorldPoint(screenPoint) : (Vector3)(screenPoint - ScreenCentre());
+            GameObject top = null;
+            void Visit(GameObject go)
+            {
+                if (!go.activeSelf) return;
+                if (go.transform is RectTransform r && go.GetComponent<Image>() is Image image && image.enabled
+                    && Mathf.Abs(p.x - r.position.x) <= r.sizeDelta.x / 2f && Mathf.Abs(p.y - r.position.y) <= r.sizeDelta.y / 2f)
+                    top = go;
+                foreach (Transform child in go.transform.children) Visit(child.gameObject);
+            }
+            foreach (GameObject root in Roots()) Visit(root);
+            return top;
+        }
+
         // ---- Objects ----
 
         internal static void Register(GameObject go) => objects.Add(go);

@@ -521,7 +521,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (clip == null) Debug.LogWarning("PlayOneShot was called with a null AudioClip on " + name);
-            else EngineHost.RecordSound(clip.name);
+            else if (!mute) EngineHost.RecordSound(clip.name);
         }
 
         internal void Advance(float seconds)

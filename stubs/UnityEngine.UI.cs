@@ -101,7 +101,22 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : MonoBehaviour
     {
+        private bool dragging;
+
         public RectTransform content { get; set; }
         public bool vertical { get; set; } = true;
+
+        // A finger that starts its drag on this view, drawn on top, moves the content up and down while vertical is on.
+        private void Update()
+        {
+            if (Input.touchCount != 1)
+            {
+                dragging = false;
+                return;
+            }
+            Touch touch = Input.GetTouch(0);
+            dragging = dragging || EngineHost.DrawnAt(touch.position - touch.deltaPosition)?.GetComponentInParent<ScrollRect>() == this;
+            if (dragging && vertical && content != null) content.localPosition += new Vector3(0f, touch.deltaPosition.y, 0f);
+        }
     }
 }

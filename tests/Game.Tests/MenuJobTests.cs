@@ -107,6 +107,10 @@ public class MenuJobTests
         Assert.False(On("GameBtn"));
         Assert.False(On("EpisodeButton"));
         Assert.False(On("Episode 2_button"));
+        // Nor does the episode list scroll.
+        Vector3 list = Session.Game.worldParentPanel.localPosition;
+        EngineHost.Drag(0f, 500f);
+        Assert.Equal(list, Session.Game.worldParentPanel.localPosition);
         session.Tap("Episode 1_button");
         NextTutorialLine(session);
         session.Wait(2f);
@@ -115,6 +119,7 @@ public class MenuJobTests
         session.Wait(2f);
         session.Tap("StartBtn");
         session.Wait(3f);
+        Assert.False(On("PauseButton") || On("HintButton") || On("HelpButton"));
         NextTutorialLine(session);
         NextTutorialLine(session);
 
@@ -143,6 +148,7 @@ public class MenuJobTests
         Assert.False(Session.Shows("TutorialPanel/TutorialDialogue"));
         Assert.True(DataController.Instance.worldData[0].levels[0].playerData.completed);
         Assert.True(On("GameBtn"));
+        Assert.All(TutorialController.Instance.GamePlayButtons, r => Assert.True(r.interactable));
         Assert.True(On("ステージ 2_button"));
         // Stage 3 is still locked: a tap on it lands on its lock.
         Assert.True(Session.Shows("ステージ 3_button/content/LockPanelButton"));

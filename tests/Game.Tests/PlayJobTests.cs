@@ -45,7 +45,12 @@ public class PlayJobTests
         Taps(session, 1f, "BackButton");
         Assert.False(Session.Shows("GamePanel"));
 
-        Taps(session, 1f, "ステージ 2_button", "StartBtn");
+        // The Episodes button leaves the game over too: the title music, and none over the next board.
+        Taps(session, 1f, "ステージ 2_button", "StartBtn", "PauseButton", "QuitButton", "EpisodesButton");
+        Assert.False(Session.Shows("GamePanel"));
+        Assert.Equal("Bgm_Rezero_Title_Demo", SoundManager.instance.BGM_Source.clip.name);
+        Taps(session, 1f, "Episode 1_button", "ステージ 2_button", "StartBtn");
+        Assert.False(Session.Shows("GamePanel/GameOverPanel"));
         session.SolvePuzzle();
         Assert.True(Session.Shows("GamePanel/GameClearAnimation"));
         session.Wait(6f);

@@ -48,6 +48,17 @@ public class SystemJobTests
         session.Wait(0.1f);
         Assert.True(bgmMark.enabled);
 
+        // The choices are kept: the next launch starts with the sounds muted and their check mark off.
+        session.Load();
+        Assert.True(SoundManager.instance.SFX_Source.mute);
+        Assert.False(SoundManager.instance.BGM_Source.mute);
+        session.ToEpisodes();
+        session.Tap("OptionsBtn");
+        session.Wait(1f);
+        session.Tap("SettingsButton");
+        session.Wait(0.5f);
+        Assert.False(EngineHost.Find("SettingsPanel/SEButton/CheckMark").GetComponent<Image>().enabled);
+
         // English: back to the title, and the menus speak English.
         session.Tap("LanguageButton");
         session.Wait(0.5f);
@@ -324,10 +335,11 @@ public class SystemJobTests
         GameObject thumbnail = button.transform.Find("view/Thumbnail").gameObject;
         Assert.True(thumbnail.activeInHierarchy);
 
-        button.transform.position = new Vector3(5000f, 0f, 0f);
+        // Dragged up out of the view, and back.
+        EngineHost.Drag(0f, 2500f);
         session.Wait(0.1f);
         Assert.False(thumbnail.activeSelf);
-        button.transform.position = new Vector3(300f, 500f, 0f);
+        EngineHost.Drag(0f, -2500f);
         session.Wait(0.1f);
         Assert.True(thumbnail.activeSelf);
     }
