@@ -398,7 +398,7 @@ public class GameController : MonoBehaviour
 
 	void CheckForParentObjects ()
 	{
-		if (GameState.State != State.Shuffle || GameState.State != State.Play) {
+		if (GameState.State != State.Shuffle && GameState.State != State.Play) {
 			CheckCurrentMenu (State.MainMenuWorlds, worldParentPanel);
 			CheckCurrentMenu (State.MainMenuLevels, levelParentPanel);
 			CheckCurrentMenu (State.MainMenuGachaLevels, gotchaParentPanel);
@@ -487,12 +487,13 @@ public class GameController : MonoBehaviour
 			child.localPosition = posNew;
 		}
 
-		// The field stays set until the reveal finishes, so coming back while it runs does not
-		// start a second reveal.
-		if (showMenuButtons == null) {
-			showMenuButtons = ShowMenuButtons();
-			StartCoroutine(showMenuButtons);
+		// The field stays set until the reveal finishes. Coming back while it runs stops it and
+		// starts it again, since every button was just hidden.
+		if (showMenuButtons != null) {
+			StopCoroutine(showMenuButtons);
 		}
+		showMenuButtons = ShowMenuButtons();
+		StartCoroutine(showMenuButtons);
 	}
 
 	/// <summary>
@@ -1643,6 +1644,7 @@ public class GameController : MonoBehaviour
 		SoundManager.instance.PlaySingle (Window_Sound);
 		int totalScore = dataController.calc_Score (currentMoves, currentTime, shuffleNumber, showhints);
 		bool newPoints;
+		PlayerData record = selectedLevel.playerData;
 		if (currentDifficulty == Difficulty.None || currentDifficulty == Difficulty.Easy) {
 			newPoints = dataController.CheckNewPlayerScore (BuildNewPlayerScore (), selectedLevel, currentWorld);
 		} else {
@@ -1666,6 +1668,7 @@ public class GameController : MonoBehaviour
 					PlayerPrefs.SetInt(keyPrefix+"hints", playerData.showhints? 1 : 0);
 				} else {
 					newPoints = false;
+					record = new PlayerData { time_taken = PlayerPrefs.GetFloat(keyPrefix+"time"), moves_taken = PlayerPrefs.GetInt(keyPrefix+"moves"), showhints = PlayerPrefs.GetInt(keyPrefix+"hints") == 1 };
 				}
 			}
 		}
@@ -1712,7 +1715,7 @@ public class GameController : MonoBehaviour
 			iconGameResultsNewBestScore.SetActive (true);
 			textGameResultsPanelRecordTime.text = currentTime.ToTimeString();
 			textGameResultsPanelRecordMoves.text = string.Empty + currentMoves.ToString ();
-			if (selectedLevel.playerData.showhints) {
+			if (showhints) {
 				iconCurrentGameResultsHints.sprite = btnHintIconOffSprite;
 				gameResultsPanelBestHintsIcon.sprite = btnHintIconOffSprite;
 			} else {
@@ -1721,9 +1724,9 @@ public class GameController : MonoBehaviour
 			}
 		} else {
 			iconGameResultsNewBestScore.SetActive (false);
-			textGameResultsPanelRecordTime.text = selectedLevel.playerData.time_taken.ToTimeString();
-			textGameResultsPanelRecordMoves.text = string.Empty + selectedLevel.playerData.moves_taken.ToString ();
-			if (selectedLevel.playerData.showhints) {
+			textGameResultsPanelRecordTime.text = record.time_taken.ToTimeString();
+			textGameResultsPanelRecordMoves.text = string.Empty + record.moves_taken.ToString ();
+			if (record.showhints) {
 				gameResultsPanelBestHintsIcon.sprite = btnHintIconOffSprite;
 			} else {
 				gameResultsPanelBestHintsIcon.sprite = btnHintIconOnSprite;

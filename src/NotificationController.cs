@@ -72,7 +72,7 @@ public class NotificationController : MonoBehaviour {
         {
             if(additionalData.ContainsKey("freespin"))
             {
-                print("additionalData type: " + Convert.ToBoolean(additionalData["freespin"]));
+                print("additionalData type: " + additionalData["freespin"]);
                 int validationFreespinNo = 0;
 
                 if(PlayerPrefs.HasKey("free_spin"))

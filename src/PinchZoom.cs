@@ -41,6 +41,7 @@ public class PinchZoom : MonoBehaviour
     public float topBound;
     public GameObject collectionCanvas;
     public BoxCollider2D canvasBox;
+    public float xVelocity = 0.0F;
     public float yVelocity = 0.0F;
     public float smoothTime = 0.3F;
 
@@ -87,9 +88,10 @@ public class PinchZoom : MonoBehaviour
 
 
 
-                    // Only Mod4 drives the zoom. For example, orthoZoomSpeed 0.5 and camVertExtent
-                    // 4 give 0.5 * (4 - 2) = 1, so a 10-pixel pinch adds 10 to the size.
-                    collectionCamera.orthographicSize += deltaMagnitudeDiff * orthoZoomSpeedMod4;
+                    // Only Mod5 drives the zoom, so the step stays in proportion to the size at
+                    // any size. For example, orthoZoomSpeed 0.5 and camVertExtent 4 give
+                    // 0.5 * 4 / 2 = 1, so a 10-pixel pinch adds 10 to the size.
+                    collectionCamera.orthographicSize += deltaMagnitudeDiff * orthoZoomSpeedMod5;
 
                     // Keep the orthographic size between minZoom and maxZoom.
                     collectionCamera.orthographicSize = Mathf.Max(collectionCamera.orthographicSize, minZoom);
@@ -132,7 +134,7 @@ public class PinchZoom : MonoBehaviour
         float clampedY = Mathf.Clamp(transform.position.y, bottomBound, topBound);
 
         // SmoothDamp eases toward the clamped value over smoothTime instead of snapping to it.
-        pos.x = Mathf.SmoothDamp(transform.position.x, clampedX, ref yVelocity, smoothTime);
+        pos.x = Mathf.SmoothDamp(transform.position.x, clampedX, ref xVelocity, smoothTime);
         pos.y = Mathf.SmoothDamp(transform.position.y, clampedY, ref yVelocity, smoothTime);
 
         //MOVE
@@ -166,7 +168,7 @@ public class PinchZoom : MonoBehaviour
         float clampedX = Mathf.Clamp(transform.position.x, leftBound, rightBound);
         float clampedY = Mathf.Clamp(transform.position.y, bottomBound, topBound);
 
-        pos.x = Mathf.SmoothDamp(transform.position.x, clampedX, ref yVelocity, smoothTime);
+        pos.x = Mathf.SmoothDamp(transform.position.x, clampedX, ref xVelocity, smoothTime);
         pos.y = Mathf.SmoothDamp(transform.position.y, clampedY, ref yVelocity, smoothTime);
 
         //MOVE

@@ -28,10 +28,10 @@ public class SwipeInput : MonoBehaviour
     public void Update()
     {
 
-        if (GameState.State != State.MainMenuCollection || GameState.State != State.GameOver)
+        if (GameState.State != State.MainMenuCollection && GameState.State != State.GameOver)
         {
-            // While the collection panel exists but is hidden, this returns before the flags are
-            // cleared, so they keep their last values.
+            // Outside the collection and game over, while the collection panel exists but is
+            // hidden, this returns before the flags are cleared, so they keep their last values.
             if (GameController.Instance.collectionShowPanel != null && !GameController.Instance.collectionShowPanel.gameObject.activeSelf)
             {
                 return;

@@ -35,7 +35,7 @@ public class TouchScreen : MonoBehaviour {
     {
         // This cancels every pending SetIdle, so the repeat never fires.
         CancelInvoke("SetIdle");
-        if (GameState.State != State.MainMenuNavGacha || GameState.State != State.GameOver)
+        if (GameState.State != State.MainMenuNavGacha && GameState.State != State.GameOver)
         {
             gameController.isIdle = true;
         }        

@@ -192,6 +192,9 @@ public class GachaJobTests
         Assert.False(Session.Shows(Results + "NewBest"));
         Assert.Equal(first, PlayerPrefs.GetInt("g5_normal_score"));
         Assert.Equal(firstTime, PlayerPrefs.GetFloat("g5_normal_time"));
+        // The results show that Normal record, not the Easy one.
+        Assert.Equal("2", Session.Text(Results + "RecordMoves"));
+        Assert.Equal(firstTime.ToTimeString(), Session.Text(Results + "RecordTime"));
 
         // Without hints the score is 1.2 times higher and replaces the record.
         Taps(session, 1f, "NextBtn", "5_button", "NormalButton");

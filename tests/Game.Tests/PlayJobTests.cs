@@ -200,10 +200,16 @@ public class PlayJobTests
         Assert.Equal("st1_1", EngineHost.Find("CollectionViewer/Image").GetComponent<Image>().sprite.name);
         Assert.Equal("最初のパズルです。", Session.Text("CollectionViewer/Description"));
         Camera camera = EngineHost.Find("CollectionViewer/CollectionCamera").GetComponent<Camera>();
+        // The zoom step keeps its sign at every size, so one pinch takes the size from 5 below 2.
         EngineHost.Pinch(10f);
-        Assert.True(camera.orthographicSize < 5f);
+        Assert.True(camera.orthographicSize < 2f);
         EngineHost.Drag(40f, 0f);
         Assert.True(camera.transform.position.x < 0f);
+        // Dragged past the box on both axes, each axis eases back toward it.
+        EngineHost.Drag(40f, -40f);
+        Vector3 past = camera.transform.position;
+        session.Wait(1f);
+        Assert.True(camera.transform.position.x > past.x && camera.transform.position.y < past.y);
         EngineHost.Swipe("down");
         Assert.False(Session.Shows("CollectionViewer"));
 

@@ -197,6 +197,11 @@ public class SystemJobTests
         Assert.Equal(State.MainMenuNavGacha, GameState.State);
         Assert.True(Session.Shows("Canvas/MainMenu/GachaPanel/GachaPurchaseButton/FreeSpinButton"));
         Assert.Equal("無料", Session.Text("Canvas/MainMenu/GachaPanel/GachaPurchaseButton/Price/Text"));
+
+        // Any value grants the spin, a number too.
+        OneSignal.DeliverOpened("A free draw", new Dictionary<string, object> { ["freespin"] = "1" });
+        session.Wait(1f);
+        Assert.Equal(2, PlayerPrefs.GetInt("free_spin"));
     }
 
     [Fact]
