@@ -246,25 +246,25 @@ public class DataController : MonoBehaviour
         // the last level read.
         playerinfo = new PlayerData();
 
-        string wtf = string.Empty;
+        string keyPrefix = string.Empty;
 
         // World 0 gives keys like "<gametype>_7_completed"; world 2 gives
         // "<gametype>_2_7_completed". Bonus levels are loaded with world 0.
         if(world == 0)
-            wtf = level.gameType.ToString().ToLower() + "_" + level.level_id.ToString() + "_";
+            keyPrefix = level.gameType.ToString().ToLower() + "_" + level.level_id.ToString() + "_";
         else            
-            wtf = level.gameType.ToString().ToLower() + "_" + world.ToString() + "_" + level.level_id.ToString() + "_";
+            keyPrefix = level.gameType.ToString().ToLower() + "_" + world.ToString() + "_" + level.level_id.ToString() + "_";
 
-        playerinfo.highest_score = PlayerPrefs.GetInt(wtf + "highest_score", 0);
-        playerinfo.moves_taken = PlayerPrefs.GetInt(wtf + "moves_taken", 0);
-        playerinfo.time_taken = PlayerPrefs.GetFloat(wtf + "time_taken", 0);
-        playerinfo.completed = (PlayerPrefs.GetInt(wtf + "completed", 0) == 1) ? true : false;
-        playerinfo.showhints = (PlayerPrefs.GetInt(wtf + "showhints", 0) == 1) ? true : false;
+        playerinfo.highest_score = PlayerPrefs.GetInt(keyPrefix + "highest_score", 0);
+        playerinfo.moves_taken = PlayerPrefs.GetInt(keyPrefix + "moves_taken", 0);
+        playerinfo.time_taken = PlayerPrefs.GetFloat(keyPrefix + "time_taken", 0);
+        playerinfo.completed = (PlayerPrefs.GetInt(keyPrefix + "completed", 0) == 1) ? true : false;
+        playerinfo.showhints = (PlayerPrefs.GetInt(keyPrefix + "showhints", 0) == 1) ? true : false;
 
         // A level already unlocked in the data file skips the stored flag, leaving unlocked at the
         // PlayerData default.
         if (!level_unlocked) {
-            playerinfo.unlocked = (PlayerPrefs.GetInt(wtf + "unlocked", 0) == 1) ? true : false;
+            playerinfo.unlocked = (PlayerPrefs.GetInt(keyPrefix + "unlocked", 0) == 1) ? true : false;
         }
 
         return playerinfo;
@@ -363,19 +363,19 @@ public class DataController : MonoBehaviour
         int hintsint = (hints == true) ? 1 : 0;
         Debug.Log("Hints is: " + hints + ", settings intHints to " + hintsint);
 
-        string wtf = string.Empty;
+        string keyPrefix = string.Empty;
 
         if(world == 0)
-            wtf = level.gameType.ToString().ToLower() + "_" + level.level_id.ToString() + "_";
+            keyPrefix = level.gameType.ToString().ToLower() + "_" + level.level_id.ToString() + "_";
         else            
-            wtf = level.gameType.ToString().ToLower() + "_" + world.ToString() + "_" + level.level_id.ToString() + "_";
+            keyPrefix = level.gameType.ToString().ToLower() + "_" + world.ToString() + "_" + level.level_id.ToString() + "_";
 
-        PlayerPrefs.SetInt(wtf + "highest_score", playerData.highest_score);
-        PlayerPrefs.SetInt(wtf + "moves_taken", playerData.moves_taken);
-        PlayerPrefs.SetInt(wtf + "unlocked",1);
-        PlayerPrefs.SetFloat(wtf + "time_taken", playerData.time_taken);
-        PlayerPrefs.SetInt(wtf + "completed", playerData.completed ? 1 : 0);
-        PlayerPrefs.SetInt(wtf + "showhints", hintsint);
+        PlayerPrefs.SetInt(keyPrefix + "highest_score", playerData.highest_score);
+        PlayerPrefs.SetInt(keyPrefix + "moves_taken", playerData.moves_taken);
+        PlayerPrefs.SetInt(keyPrefix + "unlocked",1);
+        PlayerPrefs.SetFloat(keyPrefix + "time_taken", playerData.time_taken);
+        PlayerPrefs.SetInt(keyPrefix + "completed", playerData.completed ? 1 : 0);
+        PlayerPrefs.SetInt(keyPrefix + "showhints", hintsint);
         
         // level.playerData is still the pre-save state here, so the timer is stamped only on the
         // first completion of world 1 level 4. "O" writes a round-trip timestamp.

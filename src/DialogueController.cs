@@ -81,7 +81,7 @@ public class DialogueController : MonoBehaviour
 		textComp.text = string.Empty;
 
 		if (textName) {
-			CharTileText ();
+			CharTitleText ();
 		}
 
 		foreach (string message in messages) {
@@ -154,7 +154,7 @@ public class DialogueController : MonoBehaviour
 		}
 	}
 
-	void CharTileText() {
+	void CharTitleText() {
 		switch (character) {
 		case "Roswaal":
 			textName.text = (Localization.LocalizableString)"ロズワール";

@@ -333,7 +333,7 @@ public class GameController : MonoBehaviour
 
 	public LevelData currentGachaLevel;
 	public GameObject SalesPanel;
-	public List<GameObject> gachaButtons2 = new List<GameObject>();
+	public List<GameObject> gachaPreviewButtons = new List<GameObject>();
 	public bool _salesPanelCachedBGMState = false;
 
 
@@ -1246,10 +1246,10 @@ public class GameController : MonoBehaviour
 		}
 		Debug.Log ("Time to set up weighted five levels: " + (System.DateTime.Now - timer));
 
-		var fourPreviews = weightedFiveLevels.GetSelectedRandom(5);
+		var previews = weightedFiveLevels.GetSelectedRandom(5);
 		Debug.Log ("Time to GetSelectedRandom(5): " + (System.DateTime.Now - timer));
 
-		StartCoroutine(BuildPreviews(fourPreviews));
+		StartCoroutine(BuildPreviews(previews));
 
 		Debug.Log ("Time to set up four previews: " + (System.DateTime.Now - timer));
 		Debug.Log ("Time to load Gacha screen: " + (System.DateTime.Now - timer));
@@ -1271,7 +1271,7 @@ public class GameController : MonoBehaviour
 			gachaButton.transform.SetParent (_gachaParnetPreviewPanel);
 			gachaButton.transform.GetComponent<RectTransform> ().localScale = new Vector3 (1f, 1f, 1f);
 			gachaButton.transform.GetComponent<RectTransform> ().localPosition = new Vector3 (1f, 1f, -1f);
-			gachaButtons2.Add(gachaButton.gameObject);
+			gachaPreviewButtons.Add(gachaButton.gameObject);
 			yield return null;
 		}
 		gachaScrollRect.GetComponent<ScrollSnapRect>().SetUp();
@@ -2170,18 +2170,18 @@ public class GameController : MonoBehaviour
 	{
 		TileController[] totalTiles = FindObjectsOfType<TileController> ();
 
-		float highestPosition = totalTiles [0].transform.position.x;
 		float lowestPosition = totalTiles [0].transform.position.x;
+		float highestPosition = totalTiles [0].transform.position.x;
 
 		for (int i = 1; i < totalTiles.Length; i++) {
-			if (totalTiles [i].transform.position.x < highestPosition) {
-				highestPosition = totalTiles [i].transform.position.x;
-			}
-			if (totalTiles [i].transform.position.x > lowestPosition) {
+			if (totalTiles [i].transform.position.x < lowestPosition) {
 				lowestPosition = totalTiles [i].transform.position.x;
 			}
+			if (totalTiles [i].transform.position.x > highestPosition) {
+				highestPosition = totalTiles [i].transform.position.x;
+			}
 		}
-		return (lowestPosition - highestPosition) / (puzzleSize - 1);
+		return (highestPosition - lowestPosition) / (puzzleSize - 1);
 	}
 
 	/// <summary>

@@ -131,7 +131,7 @@ public class PlayerSettings
     public DateTime welcomeTime;
     public DateTime goodMorningTime;
     public DateTime goodAfternoonTime;
-    public DateTime googleEveningTime;
+    public DateTime goodEveningTime;
 
 
 }

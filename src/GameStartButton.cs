@@ -133,15 +133,15 @@ public class GameStartButton : MonoBehaviour
             SelectedDifficulty = Difficulty.Easy;
 
             // Normal PlayerPrefs
-            var easyImageSettingName = string.Format("{0}_{1}_", GameController.Instance.selectedLevel.level_image, Difficulty.Normal.ToString().ToLower());
-			Debug.Log (easyImageSettingName);
-            if (PlayerPrefs.HasKey(easyImageSettingName + "score"))
+            var normalImageSettingName = string.Format("{0}_{1}_", GameController.Instance.selectedLevel.level_image, Difficulty.Normal.ToString().ToLower());
+			Debug.Log (normalImageSettingName);
+            if (PlayerPrefs.HasKey(normalImageSettingName + "score"))
             {
-                var score = PlayerPrefs.GetInt(easyImageSettingName + "score");
+                var score = PlayerPrefs.GetInt(normalImageSettingName + "score");
                 normalStars = GameController.Instance.StarScore(score);
-                normalTime = PlayerPrefs.GetFloat(easyImageSettingName + "time").ToTimeString();
-                normalMoves = PlayerPrefs.GetInt(easyImageSettingName + "moves").ToString();
-                normalHints = PlayerPrefs.GetInt(easyImageSettingName + "hints")==1 ? true : false;
+                normalTime = PlayerPrefs.GetFloat(normalImageSettingName + "time").ToTimeString();
+                normalMoves = PlayerPrefs.GetInt(normalImageSettingName + "moves").ToString();
+                normalHints = PlayerPrefs.GetInt(normalImageSettingName + "hints")==1 ? true : false;
 				Debug.Log (normalStars);
 				Debug.Log (normalTime);
 				Debug.Log (normalMoves);

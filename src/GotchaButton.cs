@@ -16,7 +16,7 @@ public class GotchaButton : MonoBehaviour
     public Sprite imageSprite;
 	
 	public GameObject levelImage;
-	public GameObject StarOne,StarTwo,StartThree,LockIcon;
+	public GameObject StarOne,StarTwo,StarThree,LockIcon;
     int ImageSize, xImageOffset, yImageOffset;
 	private float SpriteScale = 1f;
 
@@ -90,22 +90,22 @@ public class GotchaButton : MonoBehaviour
 		case 1:
 			StarOne.GetComponent<Image>().sprite = starOn;
 			StarTwo.GetComponent<Image>().sprite = starOff;
-			StartThree.GetComponent<Image>().sprite = starOff;
+			StarThree.GetComponent<Image>().sprite = starOff;
 			break;
 		case 2:
 			StarOne.GetComponent<Image>().sprite = starOn;
 			StarTwo.GetComponent<Image>().sprite = starOn;
-			StartThree.GetComponent<Image>().sprite = starOff;
+			StarThree.GetComponent<Image>().sprite = starOff;
 			break;
 		case 3:
 			StarOne.GetComponent<Image>().sprite = starOn;
 			StarTwo.GetComponent<Image>().sprite = starOn;
-			StartThree.GetComponent<Image>().sprite = starOn;
+			StarThree.GetComponent<Image>().sprite = starOn;
 			break;
 		default:
 			StarOne.GetComponent<Image>().sprite = starOff;
 			StarTwo.GetComponent<Image>().sprite = starOff;
-			StartThree.GetComponent<Image>().sprite = starOff;
+			StarThree.GetComponent<Image>().sprite = starOff;
 			break;
 		}
 		

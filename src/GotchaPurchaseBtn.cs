@@ -85,9 +85,9 @@ public class GotchaPurchaseBtn : MonoBehaviour
 			PlayerPrefs.SetInt ("gacha_purchased_count", 1);
 		}
 		else {
-			int showPurchased = PlayerPrefs.GetInt ("gacha_purchased_count");
-			showPurchased += 1;
-			PlayerPrefs.SetInt ("gacha_purchased_count", showPurchased);
+			int purchasedCount = PlayerPrefs.GetInt ("gacha_purchased_count");
+			purchasedCount += 1;
+			PlayerPrefs.SetInt ("gacha_purchased_count", purchasedCount);
 		}
 		OneSignal.SendTag ("gacha_purchased_count",PlayerPrefs.GetInt ("gacha_purchased_count").ToString());
 

@@ -22,7 +22,7 @@ public class LevelButton : MonoBehaviour
     public GameObject levelImage;
     public GameObject StarOne;
     public GameObject StarTwo;
-    public GameObject StartThree;
+    public GameObject StarThree;
     public GameObject LockIcon;
 
     private int ImageSize;
@@ -101,22 +101,22 @@ public class LevelButton : MonoBehaviour
             case 1:
                 StarOne.GetComponent<Image>().sprite = starOn;
                 StarTwo.GetComponent<Image>().sprite = starOff;
-                StartThree.GetComponent<Image>().sprite = starOff;
+                StarThree.GetComponent<Image>().sprite = starOff;
                 break;
             case 2:
                 StarOne.GetComponent<Image>().sprite = starOn;
                 StarTwo.GetComponent<Image>().sprite = starOn;
-                StartThree.GetComponent<Image>().sprite = starOff;
+                StarThree.GetComponent<Image>().sprite = starOff;
                 break;
             case 3:
                 StarOne.GetComponent<Image>().sprite = starOn;
                 StarTwo.GetComponent<Image>().sprite = starOn;
-                StartThree.GetComponent<Image>().sprite = starOn;
+                StarThree.GetComponent<Image>().sprite = starOn;
                 break;
             default:
                 StarOne.GetComponent<Image>().sprite = starOff;
                 StarTwo.GetComponent<Image>().sprite = starOff;
-                StartThree.GetComponent<Image>().sprite = starOff;
+                StarThree.GetComponent<Image>().sprite = starOff;
                 break;
         }
 

@@ -529,7 +529,7 @@ public static class MainScene
         Button level = MakeButton("LevelButton", prefabs);
         LevelButton levelButton = level.gameObject.AddComponent<LevelButton>();
         level.onClick.AddListener(levelButton.HandleClick);
-        SetupStageButton(level.transform, game, out levelButton.levelText, out levelButton.levelImage, out levelButton.StarOne, out levelButton.StarTwo, out levelButton.StartThree, out levelButton.EpClear, out levelButton.EpComplete, out levelButton.EpNew, out levelButton.contentPanel);
+        SetupStageButton(level.transform, game, out levelButton.levelText, out levelButton.levelImage, out levelButton.StarOne, out levelButton.StarTwo, out levelButton.StarThree, out levelButton.EpClear, out levelButton.EpComplete, out levelButton.EpNew, out levelButton.contentPanel);
         levelButton.starOn = game.starOn;
         levelButton.starOff = game.starOff;
         levelButton.LockIcon = MakeButton("LockPanelButton", levelButton.contentPanel.transform, levelButton.HandleLockedClick).gameObject;
@@ -539,7 +539,7 @@ public static class MainScene
         Button gacha = MakeButton("GachaButton", prefabs);
         GotchaButton gachaButton = gacha.gameObject.AddComponent<GotchaButton>();
         gacha.onClick.AddListener(gachaButton.HandleClick);
-        SetupStageButton(gacha.transform, game, out gachaButton.levelText, out gachaButton.levelImage, out gachaButton.StarOne, out gachaButton.StarTwo, out gachaButton.StartThree, out gachaButton.EpClear, out gachaButton.EpComplete, out gachaButton.EpNew, out gachaButton.contentPanel);
+        SetupStageButton(gacha.transform, game, out gachaButton.levelText, out gachaButton.levelImage, out gachaButton.StarOne, out gachaButton.StarTwo, out gachaButton.StarThree, out gachaButton.EpClear, out gachaButton.EpComplete, out gachaButton.EpNew, out gachaButton.contentPanel);
         gachaButton.starOn = game.starOn;
         gachaButton.starOff = game.starOff;
         gachaButton.LockIcon = Picture("LockIcon", gachaButton.contentPanel.transform, Blank("Lock")).gameObject;

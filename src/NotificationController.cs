@@ -73,16 +73,16 @@ public class NotificationController : MonoBehaviour {
             if(additionalData.ContainsKey("freespin"))
             {
                 print("additionalData type: " + additionalData["freespin"]);
-                int validationFreespinNo = 0;
+                int freeSpins = 0;
 
                 if(PlayerPrefs.HasKey("free_spin"))
                 {
-                    validationFreespinNo = PlayerPrefs.GetInt("free_spin");
+                    freeSpins = PlayerPrefs.GetInt("free_spin");
                 }
 
-                validationFreespinNo++;
+                freeSpins++;
 
-                PlayerPrefs.SetInt("free_spin", validationFreespinNo);
+                PlayerPrefs.SetInt("free_spin", freeSpins);
                 Debug.Log("New free spin count: " + PlayerPrefs.GetInt("free_spin"));
 
                 // After granting the spin, the player is sent to the gacha menu.

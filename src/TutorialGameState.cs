@@ -2,7 +2,7 @@ public static class TutorialGameState
 {
     private static TutorialState _currentState;
 
-    public static TutorialState _State
+    public static TutorialState State
     {
         get { return _currentState; }
         set { _currentState = value; }
