@@ -331,7 +331,7 @@ public class DataController : MonoBehaviour
 
             // Score falls as moves exceed the shuffle count. With 10 moves, 10 shuffles and no
             // hint: k = 1, A ≈ 223,979.5, times 1.2 gives 268,775; over time it gives 241,897.
-            float k = (float)currentMoves / (float)shuffle_num;
+            float k = (float)currentMoves / shuffle_num;
             float m = (325835.78f);
             float p = Mathf.Pow(0.6874f, k); 
 

@@ -1204,9 +1204,7 @@ public class GameController : MonoBehaviour
 		puzzleChunk.SetPixels (pixels);
 		puzzleChunk.Apply ();
 
-		Sprite previewPreviewImage = Sprite.Create (puzzleChunk, new Rect (0, 0, puzzleChunk.width, puzzleChunk.height), new Vector2 (0.5f, 0.5f));
-
-		return previewPreviewImage;
+		return Sprite.Create (puzzleChunk, new Rect (0, 0, puzzleChunk.width, puzzleChunk.height), new Vector2 (0.5f, 0.5f));
 	}
 
 	IEnumerator GachaListPanelBtn() {

@@ -18,7 +18,7 @@ public class GamePanelManager : MonoBehaviour
     void Start()
     {
         // The instance is not stored, so nothing here can reach it after Start.
-        GameObject panelPrefabGame = Instantiate(prefabGamePanel);
+        Instantiate(prefabGamePanel);
 
     }
 }

@@ -74,9 +74,9 @@ public class GameStartButton : MonoBehaviour
                 StarOne.sprite = easyStars >= 1 ? StarOn : StarOff;
                 StarTwo.sprite = easyStars >= 2 ? StarOn : StarOff;
                 StarThree.sprite = easyStars >= 3 ? StarOn : StarOff;
-                StarOne.color = new Color32(255, 255, 255, 255);
-                StarTwo.color = new Color32(255, 255, 255, 255);
-                StarThree.color = new Color32(255, 255, 255, 255);
+                StarOne.color = Color.white;
+                StarTwo.color = Color.white;
+                StarThree.color = Color.white;
                 timeText.text = easyTime;
                 movesText.text = easyMoves;
                 hintImage.sprite = easyHints ? hintsOn : hintsOff;

@@ -25,8 +25,7 @@ public class OpeningTextDelay : MonoBehaviour
         {
             foreach (string message in _localizedText)
             {
-                AudioClip type1 = GameController.Instance.typeSound1;
-                SoundManager.instance.PlaySingle(type1);
+                SoundManager.instance.PlaySingle(GameController.Instance.typeSound1);
 
                 _storyTextPanel.text = string.Empty;
                 yield return StartCoroutine(DelayedText(message));

@@ -51,7 +51,7 @@ public class SwipeInput : MonoBehaviour
                 // Both axes are divided by the screen width so distance is measured the same way
                 // on each. MIN_SWIPE_DISTANCE is then 17% of the width, about 184 pixels on a
                 // 1080-wide screen.
-                startPos = new Vector2(t.position.x / (float)Screen.width, t.position.y / (float)Screen.width);
+                startPos = new Vector2(t.position.x / Screen.width, t.position.y / Screen.width);
                 startTime = Time.time;
             }
             if (t.phase == TouchPhase.Ended)
@@ -60,7 +60,7 @@ public class SwipeInput : MonoBehaviour
                 if (Time.time - startTime > MAX_SWIPE_TIME) // press too long
                     return;
 
-                Vector2 endPos = new Vector2(t.position.x / (float)Screen.width, t.position.y / (float)Screen.width);
+                Vector2 endPos = new Vector2(t.position.x / Screen.width, t.position.y / Screen.width);
 
                 Vector2 swipe = new Vector2(endPos.x - startPos.x, endPos.y - startPos.y);
 
